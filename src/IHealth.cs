@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Contract for anything that takes damage and can die.
+/// </summary>
+public interface IHealth
+{
+    void GetHit(int damage);
+    void Death();
+}

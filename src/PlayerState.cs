@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// What the player is currently doing.
+/// </summary>
+public enum PlayerState
+{
+    Normal,
+    Possesed,
+    OnAnimation
+}
