@@ -29,6 +29,7 @@ public class HumanState_Patrol : BaseState
         //Comprueba si la IA tiene waypoints en ellos.
         HasWaypoint = System.Linq.Enumerable.Any(_self.PatrolPoints);
         if (HasWaypoint) { _self.ai.destination = _self.PatrolPoints[_CurrentWaypoint].transform.position; }
+        WorldStateAI.instance?.AmbientMusicAfterTense();
     }
 
     public override void OnUpdate()

@@ -24,6 +24,7 @@ public class HumanState_Suspition : BaseState
 
     public override void OnStart()
     {
+        WorldStateAI.instance?.TenseMusic();
     }
 
     public override void OnUpdate()
