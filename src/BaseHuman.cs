@@ -9,8 +9,7 @@ public class BaseHuman : MonoBehaviour, IHealth
     [SerializeField]private int MaxLife;
 
     /// <summary>
-    /// Never set from MaxLife in the code shown, so it starts at 0 and any positive hit goes
-    /// through Death.
+    /// Starts at MaxLife in Awake; a hit that takes it to 0 or below goes through Death.
     /// </summary>
     private int _CurrentLife;
 
@@ -34,10 +33,12 @@ public class BaseHuman : MonoBehaviour, IHealth
     PlayerPossessController _pc;
 
     /// <summary>
-    /// Caches the original parent so it can be restored later; CacheParent refreshes it.
+    /// Starts at full life and caches the original parent so it can be restored later; CacheParent
+    /// refreshes it.
     /// </summary>
     private void Awake()
     {
+        _CurrentLife = MaxLife;
         if (parent == null)
         {
             parent = transform.parent;

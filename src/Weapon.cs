@@ -49,12 +49,14 @@ public class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses no ammo check, and sets no damage on the bullet, so it keeps the default of 0.
+    /// Uses no ammo check and counts the guard's own ammo. The bullet damage comes from WeaponInfo
+    /// and its speed from the prefab.
     /// </summary>
     public void ShootAi()
     {
         var bullet = Instantiate(GO_bullet, T_BulletPos.position, T_BulletPos.rotation);
-        _CurrentAmmoForPlayer--;
+        bullet.GetComponent<Bullet>().SetParammeters(0f, WeaponInfo.Damage);
+        _CurrentAmmoEnemy--;
         PlayShootSfx();
     }
 
