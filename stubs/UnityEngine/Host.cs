@@ -131,7 +131,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (on && !c.awoken) Wake(c);
+                if (on && !c.awoken) Arrive(c);
                 else if (c is Behaviour b && b.enabled && c.awoken) Send(c, on ? "OnEnable" : "OnDisable");
                 if (!on) StopCoroutines(c);
             }
