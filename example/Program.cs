@@ -55,6 +55,10 @@ public static class Program
         Run(0.1f);
         Press("Possess");
         Press("Attack");
+        Say("turns to the civilian");
+        game.Player.transform.rotation = Quaternion.LookRotation(new Vector3(3, 0, 7));
+        Press("Attack");
+        Press("Attack");
         MoveTo(game, game.Door);
         MoveTo(game, game.Key);
         MoveTo(game, game.Door);
@@ -89,7 +93,7 @@ public static class Program
     private static void Report()
     {
         Show("scene", SceneManager.GetActiveScene().name);
-        Show("music", string.Join(", ", RuntimeManager.Instances.Where(Playing).Select(i => i.Path.Substring(i.Path.LastIndexOf('/') + 1))));
+        Show("music", string.Join(", ", RuntimeManager.Instances.Where(Playing).Select(Music)));
         if (Scenes.Menu is Scenes.MenuScene menu)
         {
             Show("menu fade", Fade(menu.Fade));
@@ -103,10 +107,11 @@ public static class Program
             string line = game.DialogText.text;
             Show("dialog", !game.Dialog.gameObject.activeInHierarchy ? "closed" : game.Sequence.Lines.Any(l => l.Text == line) ? line : null);
             Show("time scale", Time.timeScale.ToString(CultureInfo.InvariantCulture));
-            Show("guard", game.Guard.CurrentState.ToString());
-            Show("detection", ((int)(game.GuardLook.GetDetectionRange() / 25) * 25).ToString());
-            int color = Array.FindIndex(game.DetectionColors, c => c == game.DetectionFill.color);
+            Show("guard", game.Guard.Brain.CurrentState.ToString());
+            Show("detection", ((int)(game.Guard.Look.GetDetectionRange() / 25) * 25).ToString());
+            int color = Array.FindIndex(Scenes.Human.DetectionColors, c => c == game.Guard.DetectionFill.color);
             Show("detection bar", color < 0 ? null : _BarColors[color]);
+            Show("civilian", game.Civilian.Body == null ? "dead" : game.Civilian.Brain.CurrentState.ToString());
             Show("player", game.PlayerBase.State + (game.PlayerBase.HasKey ? " with the key" : ""));
             Show("ammo HUD", game.AmmoText.enabled ? game.AmmoText.text : "hidden");
             Show("life HUD", game.LifeText.enabled ? game.LifeText.text : "hidden");
@@ -115,6 +120,13 @@ public static class Program
 
     private static bool Playing(EventInstance instance) =>
         instance.getPlaybackState(out PLAYBACK_STATE state) == FMOD.RESULT.OK && state == PLAYBACK_STATE.PLAYING;
+
+    // The event's name, and the mood parameter where the event has one.
+    private static string Music(EventInstance instance)
+    {
+        string name = instance.Path.Substring(instance.Path.LastIndexOf('/') + 1);
+        return instance.getParameterByName("Estados", out float mood) == FMOD.RESULT.OK ? name + " (Estados " + mood + ")" : name;
+    }
 
     private static string Fade(CanvasGroup group) => group.alpha <= 0f ? "clear" : group.alpha >= 1f ? "opaque" : null;
 

@@ -119,14 +119,7 @@ public static class Scenes
         public readonly GameObject Player;
         public readonly PlayerBase PlayerBase;
         public readonly PlayerPossessController Possess;
-        public readonly HumanFSM Guard;
-        public readonly BaseHuman GuardBody;
-        public readonly AILook GuardLook;
-        public readonly Animator GuardAnimator;
-        public readonly ExecuteAniActions GuardEvents;
-        public readonly Weapon Gun;
-        public readonly Image DetectionFill;
-        public readonly Color[] DetectionColors = { Color.green, new Color(1, 1, 0), new Color(1, 0.5f, 0), Color.red };
+        public readonly Human Guard, Civilian;
         public readonly WorldStateAI World;
         public readonly GameObject Key, Door;
         public readonly TextMeshProUGUI AmmoText, LifeText;
@@ -159,36 +152,19 @@ public static class Scenes
             Add<BoxCollider>(bullet, ("isTrigger", true), ("size", new Vector3(0.2f, 0.2f, 0.2f)));
             Add<Bullet>(bullet, ("BulletSpeed", 20f), ("MaxDistance", 60f), ("rb", bullet.AddComponent<Rigidbody>()));
 
-            // An armed guard that patrols between two points, facing the player's side.
-            GameObject guard = Make("Guard");
-            guard.tag = "Possessable";
-            Add<BoxCollider>(guard, ("center", new Vector3(0, 1, 0)), ("size", new Vector3(1, 2, 1)));
-            NavMeshAgent agent = Add<NavMeshAgent>(guard, ("speed", 1.5f));
-            GameObject animated = Make("Model", default, guard.transform);
-            GuardAnimator = animated.AddComponent<Animator>();
-            GameObject gun = Make("Gun", default, guard.transform);
+            // An armed guard that patrols between two points, facing the player's side, and an
+            // unarmed civilian at the far end, facing the wall.
             var info = ScriptableObject.CreateInstance<WeaponScriptable>();
             info.TypeOfWeapon = WeaponScriptable.WeaponType.Gun;
             info.Damage = 1;
             info.AttackRate = 1f;
             info.MaxAmmo = 30;
             info.ShootClip = Asset<AudioClip>("Shot");
-            Gun = Add<Weapon>(gun, ("WeaponInfo", info), ("T_BulletPos", Make("Muzzle", new Vector3(0, 1, 1.2f), gun.transform).transform),
-                ("GO_bullet", bullet), ("sfxSource", gun.AddComponent<AudioSource>()));
-            GameObject bar = Make("DetectionBar", new Vector3(0, 2.5f, 0), guard.transform);
-            DetectionFill = Make("Fill", default, bar.transform).AddComponent<Image>();
-            Add<AI_Ui>(bar, ("cnv", bar.AddComponent<Canvas>()), ("_Fillbar", DetectionFill), ("_Colors", DetectionColors), ("_Duration", 0.3f));
-            GuardLook = Add<AILook>(guard, ("_AngleFov", 90f), ("_CheckRadius", new[] { 3f, 6f, 10f }),
-                ("_DetectionSpeed", new[] { 60f, 30f, 10f }), ("_DetectionDecreseSpeed", new[] { 10f, 10f, 10f }),
-                ("ObstacleLayer", (LayerMask)(1 << ObstacleLayer)), ("Placeholder", Player));
             Transform[] points = { Make("PatrolPoint A", new Vector3(0, 0, 6)).transform, Make("PatrolPoint B", new Vector3(0, 0, -6)).transform };
-            Guard = Add<HumanFSM>(guard, ("weaponinfo", Gun), ("ai", agent), ("PatrolPoints", points), ("_Look", GuardLook), ("_Ani", GuardAnimator));
-            GuardBody = Add<BaseHuman>(guard, ("MaxLife", 3), ("OwnWeapon", Gun), ("HumanAni", GuardAnimator),
-                ("HeadPosition", Make("Head", new Vector3(0, 1.8f, 0), guard.transform).transform), ("_Fsm", Guard), ("ani", GuardAnimator));
-            guard.AddComponent<ParentableId>();
-            GuardEvents = Add<ExecuteAniActions>(animated, ("bh", GuardBody), ("_fsm", Guard), ("_Ani", GuardAnimator));
+            Guard = new Human("Guard", Vector3.zero, Vector3.forward, 3, Player, points, info, bullet);
+            Civilian = new Human("Civilian", new Vector3(3, 0, 14), Vector3.forward, 2, Player, new Transform[0]);
 
-            World = Add<WorldStateAI>(Make("WorldState"), ("Player", Player), ("LivingHumans", new List<HumanFSM> { Guard }));
+            World = Add<WorldStateAI>(Make("WorldState"), ("Player", Player), ("LivingHumans", new List<HumanFSM> { Guard.Brain, Civilian.Brain }));
 
             // The key on one side of the room, the door to the goal on the other.
             Key = Make("Key", new Vector3(5, 2, 7));
@@ -205,7 +181,7 @@ public static class Scenes
             AmmoText.enabled = LifeText.enabled = false;
             Add<UI_Manager>(hud, ("AmmoText", AmmoText), ("LifeText", LifeText));
 
-            var gameplay = new List<Behaviour> { Guard, Possess, PlayerBase };
+            var gameplay = new List<Behaviour> { Guard.Brain, Civilian.Brain, Possess, PlayerBase };
             Pause = Add<PauseController>(Make("Pause"), ("pauseAction", InputActionReference.Create(InputSystem.actions.FindAction("Pause"))),
                 ("pausePanel", Group("PausePanel", 0f)), ("behavioursToDisable", new List<Behaviour>(gameplay)),
                 ("uiAudioSource", hud.AddComponent<AudioSource>()), ("buttonClickClip", Asset<AudioClip>("Click")));
@@ -233,8 +209,54 @@ public static class Scenes
         /// </summary>
         public void AnimationEvents()
         {
-            if (GuardAnimator.GetBool("TargetSight") && !Guard.CanShoot) GuardEvents.StartShoot();
-            if (GuardAnimator.GetBool("IsInPossessAni") && !GuardBody.FinishPossessAnimation) GuardEvents.FinishPossesionAni();
+            if (Guard.Animator.GetBool("TargetSight") && !Guard.Brain.CanShoot) Guard.Events.StartShoot();
+            if (Guard.Animator.GetBool("IsInPossessAni") && !Guard.Body.FinishPossessAnimation) Guard.Events.FinishPossesionAni();
+        }
+    }
+
+    /// <summary>
+    /// A human as its prefab holds it: a possessable body, the brain, eyes with their detection bar,
+    /// an animated model and, when armed, a gun.
+    /// </summary>
+    public sealed class Human
+    {
+        public static readonly Color[] DetectionColors = { Color.green, new Color(1, 1, 0), new Color(1, 0.5f, 0), Color.red };
+
+        public readonly HumanFSM Brain;
+        public readonly BaseHuman Body;
+        public readonly AILook Look;
+        public readonly Animator Animator;
+        public readonly ExecuteAniActions Events;
+        public readonly Image DetectionFill;
+        public readonly Weapon Gun;
+
+        public Human(string name, Vector3 position, Vector3 facing, int maxLife, GameObject player, Transform[] patrol,
+            WeaponScriptable weapon = null, GameObject bullet = null)
+        {
+            GameObject human = Make(name, position);
+            human.transform.rotation = Quaternion.LookRotation(facing);
+            human.tag = "Possessable";
+            Add<BoxCollider>(human, ("center", new Vector3(0, 1, 0)), ("size", new Vector3(1, 2, 1)));
+            NavMeshAgent agent = Add<NavMeshAgent>(human, ("speed", 1.5f));
+            GameObject model = Make("Model", default, human.transform);
+            Animator = model.AddComponent<Animator>();
+            if (weapon != null)
+            {
+                GameObject gun = Make("Gun", default, human.transform);
+                Gun = Add<Weapon>(gun, ("WeaponInfo", weapon), ("T_BulletPos", Make("Muzzle", new Vector3(0, 1, 1.2f), gun.transform).transform),
+                    ("GO_bullet", bullet), ("sfxSource", gun.AddComponent<AudioSource>()));
+            }
+            GameObject bar = Make("DetectionBar", new Vector3(0, 2.5f, 0), human.transform);
+            DetectionFill = Make("Fill", default, bar.transform).AddComponent<Image>();
+            Add<AI_Ui>(bar, ("cnv", bar.AddComponent<Canvas>()), ("_Fillbar", DetectionFill), ("_Colors", DetectionColors), ("_Duration", 0.3f));
+            Look = Add<AILook>(human, ("_AngleFov", 90f), ("_CheckRadius", new[] { 3f, 6f, 10f }),
+                ("_DetectionSpeed", new[] { 60f, 30f, 10f }), ("_DetectionDecreseSpeed", new[] { 10f, 10f, 10f }),
+                ("ObstacleLayer", (LayerMask)(1 << ObstacleLayer)), ("Placeholder", player));
+            Brain = Add<HumanFSM>(human, ("weaponinfo", Gun), ("ai", agent), ("PatrolPoints", patrol), ("_Look", Look), ("_Ani", Animator));
+            Body = Add<BaseHuman>(human, ("MaxLife", maxLife), ("OwnWeapon", Gun), ("HumanAni", Animator),
+                ("HeadPosition", Make("Head", new Vector3(0, 1.8f, 0), human.transform).transform), ("_Fsm", Brain), ("ani", Animator));
+            human.AddComponent<ParentableId>();
+            Events = Add<ExecuteAniActions>(model, ("bh", Body), ("_fsm", Brain), ("_Ani", Animator));
         }
     }
 }
