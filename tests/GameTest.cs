@@ -42,6 +42,8 @@ public abstract class GameTest : IDisposable
         return done();
     }
 
+    protected static string Scene() => SceneManager.GetActiveScene().name;
+
     protected static void Press(string action) => InputSystem.actions.FindAction(action).Press();
 
     protected static void Click()

@@ -46,7 +46,7 @@ public class MusicTests : GameTest
     public void MoodFollowsPlay()
     {
         Scenes.GameScene g = StartGame();
-        for (int i = 0; i < 600 && Mood() == 0f; i++) Scenes.Play(1f / 60f);
+        PlayUntil(() => Mood() != 0f, 10);
         Assert.Equal(1f, Mood());
         g.Player.transform.position = g.Guard.Body.transform.position;
         Scenes.Play(0.1f);

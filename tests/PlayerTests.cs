@@ -87,7 +87,7 @@ public class PlayerTests : GameTest
         Assert.Equal("1", game.LifeText.text);
         Host.Frame();
         Assert.NotSame(game, Scenes.Game);
-        Assert.Equal(Scenes.GameName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(Scenes.GameName, Scene());
     }
 
     [Fact]
@@ -107,6 +107,6 @@ public class PlayerTests : GameTest
         Assert.True(game.PlayerBase.HasKey);
         Assert.True(game.Key == null);
         WalkTo(game.Door.transform.position);
-        Assert.Equal(Scenes.FinalName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(Scenes.FinalName, Scene());
     }
 }

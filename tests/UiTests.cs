@@ -2,14 +2,11 @@ using System;
 using FMODUnity;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class UiTests : GameTest
 {
-    private static string Scene() => SceneManager.GetActiveScene().name;
-
     private static float Bus()
     {
         RuntimeManager.GetBus("bus:/").getVolume(out float volume);
