@@ -109,8 +109,8 @@ public class OptionsPanelController : MonoBehaviour
 
     /// <summary>
     /// Hiding only zeroes alpha and turns off raycasts and interaction; the object stays active so
-    /// listeners and the audio source keep working. Without a CanvasGroup the object is only ever
-    /// activated here, never deactivated.
+    /// listeners and the audio source keep working. Without a CanvasGroup the object itself is
+    /// activated or deactivated.
     /// </summary>
     private void SetVisible(bool show)
     {
@@ -126,8 +126,8 @@ public class OptionsPanelController : MonoBehaviour
         }
 
         // Fallback if no CanvasGroup is wired.
-        if (!gameObject.activeSelf)
-            gameObject.SetActive(true);
+        if (gameObject.activeSelf != show)
+            gameObject.SetActive(show);
     }
 
     /// <summary>

@@ -63,11 +63,11 @@ public class PlayerPossessController : MonoBehaviour
 
     /// <summary>
     /// Only the most recent tagged trigger is kept; entering a second one replaces the first
-    /// candidate.
+    /// candidate, but not while possessing, so release puts back the possessed one.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag(possessableTag))
+        if (!_isPossessing && other.CompareTag(possessableTag))
         {
             _candidate = other.transform;
             _candidateCollider = other;
@@ -78,8 +78,8 @@ public class PlayerPossessController : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         // Leaving a non-candidate collider does nothing, so the current candidate survives
-        // overlaps with other triggers.
-        if (_candidate != null && other.transform == _candidate)
+        // overlaps with other triggers; the possessed one is kept until release.
+        if (!_isPossessing && _candidate != null && other.transform == _candidate)
         {
             _candidate = null;
             _candidateCollider = null;
@@ -190,11 +190,12 @@ public class PlayerPossessController : MonoBehaviour
         _candidate = null;
         _candidateCollider = null;
 
-        _candidateParentInfo.transform.parent = null;
-
         _candidateParentInfo = null;
 
-        HumanObject.GetComponent<BaseHuman>().Death();
+        // A possessed object without BaseHuman has no death to play.
+        BaseHuman bh = HumanObject.GetComponent<BaseHuman>();
+        if (bh != null)
+            bh.Death();
 
         Model.transform.position = this.transform.position;
 

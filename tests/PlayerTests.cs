@@ -40,6 +40,29 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void ReleaseWorksWhenTheTriggerLeftOrTheTargetHasNoBaseHuman()
+    {
+        // A short player box stops touching the guard once it rides its head.
+        Scenes.GameScene game = ByTheGuard();
+        game.Player.GetComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+        Host.Frame();
+        Press("Possess");
+        Host.Frame();
+        Press("Possess");
+        Assert.Null(game.Guard.Brain.transform.parent);
+        Assert.True(game.Guard.Animator.GetBool("Death"));
+
+        game = ByTheGuard();
+        Object.Destroy(game.Guard.Body);
+        Host.Frame();
+        Press("Possess");
+        Host.Frame();
+        Assert.Equal(game.Player.transform, game.Guard.Brain.transform.parent);
+        Press("Possess");
+        Assert.Null(game.Guard.Brain.transform.parent);
+    }
+
+    [Fact]
     public void PossessionIsRefusedWithoutParentableId()
     {
         Scenes.GameScene game = ByTheGuard();
